@@ -16,6 +16,6 @@ using Ixtetor.Galralin.Localization;
 
 namespace Ixtetor.Galralin.Batching.Web.Pages.Batching.EntityBatches;
 
-public partial class DetailsModel : GalralinPageModel
+public partial class DetailsModel : GalralinBatchingPageModel
 {
 }

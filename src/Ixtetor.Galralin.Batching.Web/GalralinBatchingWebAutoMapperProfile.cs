@@ -12,6 +12,12 @@ public class GalralinBatchingWebAutoMapperProfile : Profile
         //Define your AutoMapper configuration here for the Web project.
         CreateMap<EntityBatchDto, EntityBatchImportFromFileViewModel>();
 
+        CreateMap<EntityBatchCreateViewModel, EntityBatchCreateInput>();
+
+        CreateMap<EntityBatchDto, EntityBatchUpdateViewModel>();
+
+        CreateMap<EntityBatchUpdateViewModel, EntityBatchUpdateDto>();
+
         // Reason is left unmapped so the modal opens with an empty reason field for the user to
         // fill in.
         CreateMap<EntityBatchDto, EntityBatchActionViewModel>()

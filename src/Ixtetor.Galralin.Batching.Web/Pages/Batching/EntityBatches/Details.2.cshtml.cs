@@ -9,7 +9,7 @@ namespace Ixtetor.Galralin.Batching.Web.Pages.Batching.EntityBatches
     /// <summary>
     /// Shows the state of one batch, chosen by the Id bound from the query string on GET.
     /// </summary>
-    public class DetailsModel : GalralinBatchingPageModel
+    public partial class DetailsModel : GalralinBatchingPageModel
     {
         [HiddenInput]
         [BindProperty(SupportsGet = true)]

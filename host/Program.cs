@@ -1,0 +1,65 @@
+using System.Security.Claims;
+using System.Text.Encodings.Web;
+using Microsoft.AspNetCore.Authentication;
+using Microsoft.Extensions.FileProviders;
+using Microsoft.Extensions.Options;
+using Ixtetor.Galralin.Batching;
+using Ixtetor.Galralin.Batching.GlobalFeatures;
+using Ixtetor.Galralin.Batching.Web;
+using Ixtetor.Galralin.GlobalFeatures;
+using Ixtetor.Galralin.Modularity;
+
+GlobalFeatureManager.Instance.Enable<EntityBatchFeature>();
+
+var builder = WebApplication.CreateBuilder(args);
+builder.Services.AddApplication<BatchingHostModule>();
+builder.Services.AddAuthentication(SignInStandIn.SchemeName)
+    .AddScheme<AuthenticationSchemeOptions, SignInStandIn>(SignInStandIn.SchemeName, null);
+
+var app = builder.Build();
+var libs = Path.Combine(app.Environment.ContentRootPath, "node_modules");
+if (Directory.Exists(libs))
+{
+    app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(libs), RequestPath = "/libs" });
+}
+app.MapGet("/", () => Results.Redirect("/Batching"));
+app.InitializeApplication();
+app.Run();
+
+[DependsOn(
+    typeof(GalralinBatchingWebModule),
+    typeof(GalralinBatchingApplicationModule)
+    )]
+public class BatchingHostModule : GalralinModule
+{
+}
+
+/// <summary>
+/// Stand-in for sign-in: every request is signed in as the user that appsettings.json names
+/// (SignIn:UserName), with a permission claim for each name in SignIn:Permissions.
+/// </summary>
+public class SignInStandIn : AuthenticationHandler<AuthenticationSchemeOptions>
+{
+    public const string SchemeName = "SignInStandIn";
+
+    private readonly IConfiguration _configuration;
+
+    public SignInStandIn(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder, IConfiguration configuration)
+        : base(options, logger, encoder)
+    {
+        _configuration = configuration;
+    }
+
+    protected override Task<AuthenticateResult> HandleAuthenticateAsync()
+    {
+        var claims = (_configuration.GetSection("SignIn:Permissions").Get<string[]>() ?? [])
+            .Select(permission => new Claim("permission", permission))
+            .Append(new Claim(ClaimTypes.Name, _configuration["SignIn:UserName"] ?? "admin"));
+        var principal = new ClaimsPrincipal(new ClaimsIdentity(claims, SchemeName));
+        return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(principal, SchemeName)));
+    }
+}
+
+public partial class Program
+{
+}

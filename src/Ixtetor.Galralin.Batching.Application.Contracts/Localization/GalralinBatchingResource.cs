@@ -1,0 +1,8 @@
+using Ixtetor.Galralin.Localization;
+
+namespace Ixtetor.Galralin.Batching.Localization;
+
+[LocalizationResourceName("GalralinBatching")]
+public class GalralinBatchingResource
+{
+}

@@ -1,0 +1,8 @@
+namespace Ixtetor.Galralin.Batching.Permissions;
+
+public static class GalralinBatchingPermissions
+{
+    public const string GroupName = "GalralinBatching";
+
+    public const string EntityBatches = GroupName + ".EntityBatches";
+}

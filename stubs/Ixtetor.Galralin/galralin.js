@@ -1,0 +1,75 @@
+// Stand-in of the Galralin framework: the modal and widget managers that the pages use.
+var galralin = window.galralin || {};
+galralin.widgets = galralin.widgets || {};
+
+/**
+ * Loads a modal page into a bootstrap modal and posts its form by ajax. Callbacks given to
+ * onResult get the answer of a post that succeeded; an error's text is shown in the modal.
+ */
+galralin.ModalManager = function (options) {
+    var callbacks = [];
+
+    this.onResult = function (callback) {
+        callbacks.push(callback);
+    };
+
+    this.open = function (args) {
+        $.get(options.viewUrl, args).done(function (html) {
+            var $modal = $('<div class="modal fade" tabindex="-1"><div class="modal-dialog modal-lg"><div class="modal-content"></div></div></div>');
+            $modal.find('.modal-content').html(html);
+            $('body').append($modal);
+            var modal = new bootstrap.Modal($modal[0]);
+            var $form = $modal.find('form').first();
+            $.validator && $.validator.unobtrusive.parse($form);
+            $form.on('submit', function (e) {
+                e.preventDefault();
+                if ($form.valid && !$form.valid()) {
+                    return;
+                }
+                $.ajax({ url: $form.attr('action'), type: 'POST', data: new FormData($form[0]), processData: false, contentType: false })
+                    .done(function (result, status, xhr) {
+                        modal.hide();
+                        callbacks.forEach(function (callback) { callback(result, xhr); });
+                    })
+                    .fail(function (xhr) {
+                        $modal.find('.galralin-modal-error').remove();
+                        $('<div class="alert alert-danger galralin-modal-error"></div>').text(xhr.responseText || xhr.statusText).prependTo($form);
+                    });
+            });
+            $modal.on('hidden.bs.modal', function () { $modal.remove(); });
+            modal.show();
+            options.onOpen && options.onOpen($modal);
+        }).fail(function (xhr) {
+            alert(xhr.responseText || xhr.statusText);
+        });
+    };
+};
+
+/**
+ * Initializes each widget in an area with galralin.widgets[name]($wrapper).init(); refresh() loads
+ * each widget again from its refresh URL with the fields of the area's data-widget-filter form.
+ */
+galralin.WidgetManager = function (area) {
+    var $area = $(area);
+
+    function init($widget) {
+        var widget = galralin.widgets[$widget.data('widget-name')];
+        widget && widget($widget).init();
+    }
+
+    this.init = function () {
+        $area.find('.galralin-widget').each(function () { init($(this)); });
+    };
+
+    this.refresh = function () {
+        var filter = $($area.data('widget-filter')).serialize();
+        $area.find('.galralin-widget').each(function () {
+            var $widget = $(this);
+            $.get($widget.data('refresh-url'), filter).done(function (html) {
+                var $new = $($.parseHTML(html)).filter('.galralin-widget');
+                $widget.replaceWith($new);
+                init($new);
+            });
+        });
+    };
+};
