@@ -38,23 +38,16 @@ public class BatchingHostModule : GalralinModule
 /// Stand-in for sign-in: every request is signed in as the user that appsettings.json names
 /// (SignIn:UserName), with a permission claim for each name in SignIn:Permissions.
 /// </summary>
-public class SignInStandIn : AuthenticationHandler<AuthenticationSchemeOptions>
+public class SignInStandIn(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder, IConfiguration configuration)
+    : AuthenticationHandler<AuthenticationSchemeOptions>(options, logger, encoder)
 {
     public const string SchemeName = "SignInStandIn";
 
-    private readonly IConfiguration _configuration;
-
-    public SignInStandIn(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder, IConfiguration configuration)
-        : base(options, logger, encoder)
-    {
-        _configuration = configuration;
-    }
-
     protected override Task<AuthenticateResult> HandleAuthenticateAsync()
     {
-        var claims = (_configuration.GetSection("SignIn:Permissions").Get<string[]>() ?? [])
+        var claims = (configuration.GetSection("SignIn:Permissions").Get<string[]>() ?? [])
             .Select(permission => new Claim("permission", permission))
-            .Append(new Claim(ClaimTypes.Name, _configuration["SignIn:UserName"] ?? "admin"));
+            .Append(new Claim(ClaimTypes.Name, configuration["SignIn:UserName"]));
         var principal = new ClaimsPrincipal(new ClaimsIdentity(claims, SchemeName));
         return Task.FromResult(AuthenticateResult.Success(new AuthenticationTicket(principal, SchemeName)));
     }

@@ -1,5 +1,6 @@
 // Stand-in of the Galralin framework: the bootstrap tag helpers that the pages use.
 using System.Text.Encodings.Web;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
 using Microsoft.AspNetCore.Mvc.Rendering;
 using Microsoft.AspNetCore.Mvc.TagHelpers;
 using Microsoft.AspNetCore.Mvc.ViewFeatures;
@@ -18,7 +19,15 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers
         {
             output.TagName = "div";
             output.TagMode = TagMode.StartTagAndEndTag;
-            output.AddClass(CssClass, HtmlEncoder.Default);
+            AddClasses(output, CssClass);
+        }
+
+        public static void AddClasses(TagHelperOutput output, string classes)
+        {
+            foreach (var cssClass in classes.Split(' '))
+            {
+                output.AddClass(cssClass, HtmlEncoder.Default);
+            }
         }
     }
 }
@@ -91,7 +100,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Button
             output.TagName = "button";
             output.TagMode = TagMode.StartTagAndEndTag;
             output.Attributes.SetAttribute("type", Type.ToLowerInvariant());
-            output.AddClass($"btn btn-{ButtonType.ToLowerInvariant()} btn-{(Size == "Small" ? "sm" : Size == "Large" ? "lg" : "md")}", HtmlEncoder.Default);
+            GalralinDivTagHelper.AddClasses(output, $"btn btn-{ButtonType.ToLowerInvariant()} btn-{(Size == "Small" ? "sm" : Size == "Large" ? "lg" : "md")}");
             output.Content.AppendHtml(Icon == null ? "" : $"<i class=\"fa fa-{HtmlEncoder.Default.Encode(Icon)}\"></i> ").Append(Text);
         }
     }
@@ -101,9 +110,10 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Form
 {
     /// <summary>
     /// The label, input and validation message of a property; a hidden input for a [HiddenInput] one.
+    /// The attributes of the property on its container's runtime type apply.
     /// </summary>
     [HtmlTargetElement("galralin-input", TagStructure = TagStructure.WithoutEndTag)]
-    public class GalralinInputTagHelper(IHtmlGenerator generator) : TagHelper
+    public class GalralinInputTagHelper(IHtmlGenerator generator, IModelMetadataProvider metadataProvider) : TagHelper
     {
         [HtmlAttributeName("asp-for")]
         public ModelExpression AspFor { get; set; }
@@ -114,15 +124,20 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Form
         public override void Process(TagHelperContext context, TagHelperOutput output)
         {
             var (explorer, name) = (AspFor.ModelExplorer, AspFor.Name);
+            var container = name.Contains('.') ? ViewContext.ViewData.Eval(name[..name.LastIndexOf('.')]) : null;
+            if (container != null && container.GetType() != explorer.Metadata.ContainerType)
+            {
+                explorer = metadataProvider.GetModelExplorerForType(container.GetType(), container).GetExplorerForProperty(explorer.Metadata.PropertyName);
+            }
             output.TagName = null;
             if (explorer.Metadata.TemplateHint == "HiddenInput")
             {
-                output.Content.SetHtmlContent(generator.GenerateHidden(ViewContext, explorer, name, AspFor.Model, false, null));
+                output.Content.SetHtmlContent(generator.GenerateHidden(ViewContext, explorer, name, explorer.Model, false, null));
                 return;
             }
             output.Content.AppendHtml("<div class=\"mb-3\">")
                 .AppendHtml(generator.GenerateLabel(ViewContext, explorer, name, null, new { @class = "form-label" }))
-                .AppendHtml(generator.GenerateTextBox(ViewContext, explorer, name, AspFor.Model, null, new { @class = "form-control" }))
+                .AppendHtml(generator.GenerateTextBox(ViewContext, explorer, name, explorer.Model, null, new { @class = "form-control" }))
                 .AppendHtml(generator.GenerateValidationMessage(ViewContext, explorer, name, null, null, new { @class = "text-danger" }))
                 .AppendHtml("</div>");
         }

@@ -7,14 +7,10 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
-using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using Microsoft.AspNetCore.Mvc.ApplicationParts;
-using Microsoft.AspNetCore.Mvc.ModelBinding;
-using Microsoft.AspNetCore.Mvc.ModelBinding.Metadata;
 using Microsoft.AspNetCore.Mvc.RazorPages;
 using Microsoft.AspNetCore.Mvc.ViewComponents;
 using Microsoft.Extensions.DependencyInjection;
-using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Options;
 using Ixtetor.Galralin.AspNetCore.Mvc.UI.Widgets;
 using Ixtetor.Galralin.ObjectMapping;
@@ -32,8 +28,6 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
     public abstract class GalralinController : Controller
     {
         public Type ObjectMapperContext { get; set; }
-
-        protected IObjectMapper ObjectMapper => HttpContext.RequestServices.GetRequiredKeyedService<IObjectMapper>(ObjectMapperContext);
     }
 
     public abstract class GalralinViewComponent : ViewComponent
@@ -77,20 +71,9 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
     public class ConventionalControllerOptions
     {
         /// <summary>
-        /// Action parameters of these types bind from the form.
+        /// Action parameters of these types bind from the form, as every complex parameter does here.
         /// </summary>
         public List<Type> FormBodyBindingIgnoredTypes { get; } = new();
-    }
-
-    internal class FormBindingConvention(List<Type> formTypes) : IParameterModelConvention
-    {
-        public void Apply(ParameterModel parameter)
-        {
-            if (formTypes.Contains(parameter.ParameterType))
-            {
-                (parameter.BindingInfo ??= new BindingInfo()).BindingSource = BindingSource.Form;
-            }
-        }
     }
 
     public static class GalralinMvcBuilderExtensions
@@ -115,6 +98,9 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.Localization
 {
+    /// <summary>
+    /// The data annotation messages of an assembly's types come from its resource.
+    /// </summary>
     public class GalralinMvcDataAnnotationsLocalizationOptions
     {
         public Dictionary<Assembly, Type> AssemblyResources { get; } = new();
@@ -124,23 +110,6 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.Localization
             foreach (var assembly in assemblies)
             {
                 AssemblyResources[assembly] = resourceType;
-            }
-        }
-    }
-
-    /// <summary>
-    /// Labels and validation messages name a property of an assembly's type by the text of its
-    /// name in the assembly's resource.
-    /// </summary>
-    internal class LocalizedDisplayNameProvider(GalralinMvcDataAnnotationsLocalizationOptions options, IStringLocalizerFactory localizerFactory) : IDisplayMetadataProvider
-    {
-        public void CreateDisplayMetadata(DisplayMetadataProviderContext context)
-        {
-            var name = context.Key.Name;
-            if (context.Key.MetadataKind == ModelMetadataKind.Property && context.DisplayMetadata.DisplayName == null
-                && options.AssemblyResources.TryGetValue(context.Key.ContainerType!.Assembly, out var resourceType))
-            {
-                context.DisplayMetadata.DisplayName = () => localizerFactory.Create(resourceType)[name!];
             }
         }
     }

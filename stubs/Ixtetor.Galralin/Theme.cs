@@ -1,7 +1,6 @@
 // Stand-in of the Galralin framework: the shared theme, with its layout, page toolbar and galralin.js.
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
-using Ixtetor.Galralin.AspNetCore.Mvc;
 using Ixtetor.Galralin.AutoMapper;
 using Ixtetor.Galralin.Modularity;
 using Ixtetor.Galralin.VirtualFileSystem;

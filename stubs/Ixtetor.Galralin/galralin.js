@@ -2,10 +2,8 @@
 var galralin = window.galralin || {};
 galralin.widgets = galralin.widgets || {};
 
-/**
- * Loads a modal page into a bootstrap modal and posts its form by ajax. Callbacks given to
- * onResult get the answer of a post that succeeded; an error's text is shown in the modal.
- */
+// Loads a modal page into a bootstrap modal and posts its form by ajax: onResult callbacks get the
+// answer of a post that succeeded, and an error's text is shown in the modal.
 galralin.ModalManager = function (options) {
     var callbacks = [];
 
@@ -38,17 +36,14 @@ galralin.ModalManager = function (options) {
             });
             $modal.on('hidden.bs.modal', function () { $modal.remove(); });
             modal.show();
-            options.onOpen && options.onOpen($modal);
         }).fail(function (xhr) {
             alert(xhr.responseText || xhr.statusText);
         });
     };
 };
 
-/**
- * Initializes each widget in an area with galralin.widgets[name]($wrapper).init(); refresh() loads
- * each widget again from its refresh URL with the fields of the area's data-widget-filter form.
- */
+// Initializes each widget of an area; refresh() loads each one again from its refresh URL with the
+// fields of the area's data-widget-filter form.
 galralin.WidgetManager = function (area) {
     var $area = $(area);
 
