@@ -34,10 +34,8 @@ public class BatchingHostModule : GalralinModule
 {
 }
 
-/// <summary>
-/// Stand-in for sign-in: every request is signed in as the user that appsettings.json names
-/// (SignIn:UserName), with a permission claim for each name in SignIn:Permissions.
-/// </summary>
+// Stand-in for sign-in: every request is signed in as the user that appsettings.json names
+// (SignIn:UserName), with a permission claim for each name in SignIn:Permissions.
 public class SignInStandIn(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder, IConfiguration configuration)
     : AuthenticationHandler<AuthenticationSchemeOptions>(options, logger, encoder)
 {

@@ -8,9 +8,7 @@ using Microsoft.AspNetCore.Razor.TagHelpers;
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers
 {
-    /// <summary>
-    /// A div with the bootstrap classes that the subclass gives, beside its own.
-    /// </summary>
+    // A div with the bootstrap classes that the subclass gives, beside its own.
     public abstract class GalralinDivTagHelper(string cssClass = null) : TagHelper
     {
         protected virtual string CssClass => cssClass;
@@ -53,9 +51,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Grid
         _12
     }
 
-    /// <summary>
-    /// h-align: Start, Center, End, Between or Around; v-align: Start, Center or End.
-    /// </summary>
+    // h-align: Start, Center, End, Between or Around; v-align: Start, Center or End.
     [HtmlTargetElement("galralin-row")]
     public class GalralinRowTagHelper : GalralinDivTagHelper
     {
@@ -86,9 +82,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Button
 
         public string Icon { get; set; }
 
-        /// <summary>
-        /// Default, Small or Large.
-        /// </summary>
+        // Only the default size is used here.
         public string Size { get; set; }
 
         public string Type { get; set; } = "Button";
@@ -100,7 +94,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Button
             output.TagName = "button";
             output.TagMode = TagMode.StartTagAndEndTag;
             output.Attributes.SetAttribute("type", Type.ToLowerInvariant());
-            GalralinDivTagHelper.AddClasses(output, $"btn btn-{ButtonType.ToLowerInvariant()} btn-{(Size == "Small" ? "sm" : Size == "Large" ? "lg" : "md")}");
+            GalralinDivTagHelper.AddClasses(output, $"btn btn-{ButtonType.ToLowerInvariant()}");
             output.Content.AppendHtml(Icon == null ? "" : $"<i class=\"fa fa-{HtmlEncoder.Default.Encode(Icon)}\"></i> ").Append(Text);
         }
     }
@@ -108,10 +102,8 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Button
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bootstrap.TagHelpers.Form
 {
-    /// <summary>
-    /// The label, input and validation message of a property; a hidden input for a [HiddenInput] one.
-    /// The attributes of the property on its container's runtime type apply.
-    /// </summary>
+    // The label, input and validation message of a property; a hidden input for a [HiddenInput] one.
+    // The attributes of the property on its container's runtime type apply.
     [HtmlTargetElement("galralin-input", TagStructure = TagStructure.WithoutEndTag)]
     public class GalralinInputTagHelper(IHtmlGenerator generator, IModelMetadataProvider metadataProvider) : TagHelper
     {

@@ -12,9 +12,7 @@ namespace Ixtetor.Galralin.Modularity
     [AttributeUsage(AttributeTargets.Class)]
     public class DependsOnAttribute(params Type[] dependedTypes) : Attribute
     {
-        /// <summary>
-        /// The types and what they depend on, dependencies first, each type once.
-        /// </summary>
+        // The types and what they depend on, dependencies first, each type once.
         public static List<Type> Order(IEnumerable<Type> types, List<Type> ordered = null)
         {
             ordered ??= new();
@@ -66,9 +64,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bundling
 
     public static class BundleFiles
     {
-        /// <summary>
-        /// The files of the contributors, then the other files, less those this request has written.
-        /// </summary>
+        // The files of the contributors, then the other files, less those this request has written.
         public static List<string> Get(HttpContext httpContext, IEnumerable<Type> contributorTypes, IEnumerable<string> files = null)
         {
             var context = new BundleConfigurationContext();

@@ -10,10 +10,8 @@ using Microsoft.Extensions.Options;
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Bundling.TagHelpers;
 
-/// <summary>
-/// A bundle writes its configured contributors' files and the files inside it; a file outside a
-/// bundle writes itself.
-/// </summary>
+// A bundle writes its configured contributors' files and the files inside it; a file outside a
+// bundle writes itself.
 public abstract class GalralinBundlingTagHelper(bool script, bool bundle) : TagHelper
 {
     [ViewContext, HtmlAttributeNotBound]

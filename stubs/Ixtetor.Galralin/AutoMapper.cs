@@ -23,9 +23,7 @@ namespace Ixtetor.Galralin.AutoMapper
     {
         public List<Assembly> Assemblies { get; } = new();
 
-        /// <summary>
-        /// Their profiles are checked at start: each destination member is mapped or ignored.
-        /// </summary>
+        // Their profiles are checked at start: each destination member is mapped or ignored.
         public List<Assembly> ValidatedAssemblies { get; } = new();
 
         public void AddMaps<TModule>(bool validate = false)
@@ -38,9 +36,7 @@ namespace Ixtetor.Galralin.AutoMapper
         }
     }
 
-    /// <summary>
-    /// One mapper, from the profiles of every assembly added to the options.
-    /// </summary>
+    // One mapper, from the profiles of every assembly added to the options.
     public class GalralinAutoMapperModule : GalralinModule
     {
         public override void ConfigureServices(ServiceConfigurationContext context)
@@ -53,9 +49,7 @@ namespace Ixtetor.Galralin.AutoMapper
 
     public static class GalralinAutoMapperExtensions
     {
-        /// <summary>
-        /// The object mapper of the classes whose ObjectMapperContext is this module.
-        /// </summary>
+        // The object mapper of the classes whose ObjectMapperContext is this module.
         public static IServiceCollection AddAutoMapperObjectMapper<TContext>(this IServiceCollection services) =>
             services.AddKeyedSingleton<IObjectMapper>(typeof(TContext), (serviceProvider, _) => new AutoMapperObjectMapper(serviceProvider.GetRequiredService<IMapper>()));
 

@@ -10,9 +10,7 @@ using Microsoft.Extensions.Localization;
 
 namespace Ixtetor.Galralin.Localization;
 
-/// <summary>
-/// The resource's texts are the embedded Localization/{name}/en.json of its assembly.
-/// </summary>
+// The resource's texts are the embedded Localization/{name}/en.json of its assembly.
 [AttributeUsage(AttributeTargets.Class)]
 public class LocalizationResourceNameAttribute(string name) : Attribute
 {
@@ -45,9 +43,7 @@ internal class JsonStringLocalizerFactory : IStringLocalizerFactory
     }
 }
 
-/// <summary>
-/// A missing key gives the key itself.
-/// </summary>
+// A missing key gives the key itself.
 internal class JsonStringLocalizer(Dictionary<string, string> texts) : IStringLocalizer
 {
     public LocalizedString this[string name] =>

@@ -32,9 +32,7 @@ public abstract class GalralinModule
 
     public virtual void PostConfigureServices(ServiceConfigurationContext context) { }
 
-    /// <summary>
-    /// Runs on the object when the framework creates it, after every PreConfigureServices.
-    /// </summary>
+    // Runs on the object when the framework creates it, after every PreConfigureServices.
     protected void PreConfigure<TOptions>(Action<TOptions> configureAction) =>
         Context.PreConfigureActions.Add(options => { if (options is TOptions typed) configureAction(typed); });
 
@@ -57,10 +55,8 @@ public class ServiceConfigurationContext(IServiceCollection services)
 
 public static class GalralinApplicationExtensions
 {
-    /// <summary>
-    /// Runs the passes of the module and of the modules it depends on, dependencies first, with
-    /// the framework's own services added after the first pass.
-    /// </summary>
+    // Runs the passes of the module and of the modules it depends on, dependencies first, with
+    // the framework's own services added after the first pass.
     public static IServiceCollection AddApplication<TModule>(this IServiceCollection services) where TModule : GalralinModule
     {
         var context = new ServiceConfigurationContext(services);
@@ -83,10 +79,8 @@ public static class GalralinApplicationExtensions
         return services;
     }
 
-    /// <summary>
-    /// Checks the validated object maps, then sets up errors meant for the user, embedded files,
-    /// routing, authentication, authorization, pages and controllers.
-    /// </summary>
+    // Checks the validated object maps, then sets up errors meant for the user, embedded files,
+    // routing, authentication, authorization, pages and controllers.
     public static void InitializeApplication(this WebApplication app)
     {
         var services = app.Services;

@@ -17,9 +17,7 @@ using Ixtetor.Galralin.ObjectMapping;
 
 namespace Ixtetor.Galralin
 {
-    /// <summary>
-    /// An error meant for the user: answered 400 with its message as text.
-    /// </summary>
+    // An error meant for the user: answered 400 with its message as text.
     public class UserFriendlyException(string message) : Exception(message);
 }
 
@@ -32,10 +30,8 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
 
     public abstract class GalralinViewComponent : ViewComponent
     {
-        /// <summary>
-        /// A widget's view is wrapped in a div with its name and refresh URL, and its scripts and
-        /// styles are noted for the layout.
-        /// </summary>
+        // A widget's view is wrapped in a div with its name and refresh URL, and its scripts and
+        // styles are noted for the layout.
         public new IViewComponentResult View<TModel>(string viewName, TModel model) => new WidgetResult(base.View(viewName, model), GetType());
 
         private class WidgetResult(ViewViewComponentResult view, Type componentType) : IViewComponentResult
@@ -57,7 +53,6 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public class RemoteServiceAttribute(bool isEnabled = true) : Attribute
     {
         public bool IsEnabled => isEnabled;
@@ -70,9 +65,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
 
     public class ConventionalControllerOptions
     {
-        /// <summary>
-        /// Action parameters of these types bind from the form, as every complex parameter does here.
-        /// </summary>
+        // Action parameters of these types bind from the form, as every complex parameter does here.
         public List<Type> FormBodyBindingIgnoredTypes { get; } = new();
     }
 
@@ -84,10 +77,8 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
                 : mvcBuilder.AddApplicationPart(assembly);
     }
 
-    /// <summary>
-    /// A policy that the application does not define is a permission: granted by a permission claim
-    /// of that name.
-    /// </summary>
+    // A policy that the application does not define is a permission: granted by a permission claim
+    // of that name.
     internal class PermissionPolicyProvider(IOptions<AuthorizationOptions> options) : DefaultAuthorizationPolicyProvider(options)
     {
         public override async Task<AuthorizationPolicy> GetPolicyAsync(string policyName) =>
@@ -98,9 +89,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.Localization
 {
-    /// <summary>
-    /// The data annotation messages of an assembly's types come from its resource.
-    /// </summary>
+    // The data annotation messages of an assembly's types come from its resource.
     public class GalralinMvcDataAnnotationsLocalizationOptions
     {
         public Dictionary<Assembly, Type> AssemblyResources { get; } = new();
@@ -142,9 +131,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Widgets
 
         public Type[] StyleTypes { get; set; } = [];
 
-        /// <summary>
-        /// The widgets rendered so far in this request.
-        /// </summary>
+        // The widgets rendered so far in this request.
         public static List<WidgetAttribute> GetRendered(HttpContext httpContext) =>
             (List<WidgetAttribute>)(httpContext.Items[typeof(WidgetAttribute)] ??= new List<WidgetAttribute>());
     }
@@ -168,9 +155,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Layout
 
         public BreadCrumb BreadCrumb { get; } = new();
 
-        /// <summary>
-        /// The menu item that the layout marks as current.
-        /// </summary>
+        // The menu item that the layout marks as current.
         public string MenuItemName { get; set; }
     }
 

@@ -70,10 +70,8 @@ public static class GalralinCollectionExtensions
     }
 }
 
-/// <summary>
-/// Runs the contributors, then drops the items whose permission the user is not granted and the
-/// groups left with no items and no URL.
-/// </summary>
+// Runs the contributors, then drops the items whose permission the user is not granted and the
+// groups left with no items and no URL.
 public class MenuManager(IServiceProvider serviceProvider, IAuthorizationService authorizationService, IOptions<GalralinNavigationOptions> options)
 {
     public async Task<ApplicationMenu> GetAsync(string name, ClaimsPrincipal user)

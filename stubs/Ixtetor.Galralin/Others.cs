@@ -17,9 +17,7 @@ namespace Ixtetor.Galralin.ObjectExtending.Modularity
 {
     public static class ModuleExtensionConfigurationHelper
     {
-        /// <summary>
-        /// Copies the entity's extension properties onto the forms; none are configured here.
-        /// </summary>
+        // Copies the entity's extension properties onto the forms; none are configured here.
         public static void ApplyEntityConfigurationToUi(string moduleName, string entityName, Type[] createFormTypes = null, Type[] editFormTypes = null)
         {
         }
@@ -98,9 +96,7 @@ namespace Ixtetor.Galralin.VirtualFileSystem
         public VirtualFileSetList FileSets { get; } = new();
     }
 
-    /// <summary>
-    /// An embedded file is served at its path in its project, such as /Pages/....
-    /// </summary>
+    // An embedded file is served at its path in its project, such as /Pages/....
     public class VirtualFileSetList : List<IFileProvider>
     {
         public void AddEmbedded<T>() => Add(new EmbeddedFileProvider(typeof(T).Assembly, typeof(T).Assembly.GetName().Name));

@@ -26,9 +26,7 @@ namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Theme.Shared
 
 namespace Ixtetor.Galralin.AspNetCore.Mvc.UI.Theme.Shared.Pages.Shared.Components.GalralinPageToolbar
 {
-    /// <summary>
-    /// Renders the toolbar items configured for a page; none are configured here.
-    /// </summary>
+    // Renders the toolbar items configured for a page; none are configured here.
     public class GalralinPageToolbarViewComponent : GalralinViewComponent
     {
         public IViewComponentResult Invoke(string pageName) => Content(string.Empty);

@@ -6,10 +6,7 @@ galralin.widgets = galralin.widgets || {};
 // answer of a post that succeeded, and an error's text is shown in the modal.
 galralin.ModalManager = function (options) {
     var callbacks = [];
-
-    this.onResult = function (callback) {
-        callbacks.push(callback);
-    };
+    this.onResult = callbacks.push.bind(callbacks);
 
     this.open = function (args) {
         $.get(options.viewUrl, args).done(function (html) {
@@ -25,13 +22,13 @@ galralin.ModalManager = function (options) {
                     return;
                 }
                 $.ajax({ url: $form.attr('action'), type: 'POST', data: new FormData($form[0]), processData: false, contentType: false })
-                    .done(function (result, status, xhr) {
+                    .done(function (result) {
                         modal.hide();
-                        callbacks.forEach(function (callback) { callback(result, xhr); });
+                        callbacks.forEach(function (callback) { callback(result); });
                     })
                     .fail(function (xhr) {
-                        $modal.find('.galralin-modal-error').remove();
-                        $('<div class="alert alert-danger galralin-modal-error"></div>').text(xhr.responseText || xhr.statusText).prependTo($form);
+                        $form.find('.alert').remove();
+                        $('<div class="alert alert-danger"></div>').text(xhr.responseText || xhr.statusText).prependTo($form);
                     });
             });
             $modal.on('hidden.bs.modal', function () { $modal.remove(); });
@@ -46,7 +43,6 @@ galralin.ModalManager = function (options) {
 // fields of the area's data-widget-filter form.
 galralin.WidgetManager = function (area) {
     var $area = $(area);
-
     function init($widget) {
         var widget = galralin.widgets[$widget.data('widget-name')];
         widget && widget($widget).init();

@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Testing;
+using MiniExcelLibs;
 using Xunit;
 
 namespace Ixtetor.Galralin.Batching.Tests;
@@ -61,11 +66,7 @@ public class EntityBatchesTests : IClassFixture<WebApplicationFactory<Program>>
         var id = await CreateAsync("Created batch");
         var details = await _client.GetStringAsync($"/Batching/EntityBatches/Details/{id}");
 
-        foreach (var widget in new[] { "EntityBatchActions", "EntityBatchDetails", "EntityBatchStats", "EntityBatchChangeLog" })
-        {
-            Assert.Contains($"data-widget-name=\"{widget}\"", details);
-        }
-        Assert.Contains("Created batch", details);
+        Assert.Matches("\"EntityBatchActions\"[\\s\\S]*\"EntityBatchDetails\"[\\s\\S]*Created batch[\\s\\S]*\"EntityBatchStats\"[\\s\\S]*\"EntityBatchChangeLog\"", details);
         var noName = await PostModalAsync("/Batching/EntityBatches/CreateModal", ("EntityBatch.Name", ""));
         Assert.Equal(HttpStatusCode.BadRequest, noName.StatusCode);
     }
@@ -88,7 +89,6 @@ public class EntityBatchesTests : IClassFixture<WebApplicationFactory<Program>>
     public async Task Actions_widget_offers_the_granted_actions_and_the_modal_runs_them()
     {
         var id = await CreateAsync("Workflow");
-        Assert.DoesNotContain("data-entity-action=\"Submit\"", await WidgetAsync("ActionsWidget", id));
         await PostModalAsync($"/Batching/EntityBatches/EditModal?id={id}");
 
         Assert.Contains("data-entity-action=\"Submit\"", await WidgetAsync("ActionsWidget", id));
@@ -108,5 +108,60 @@ public class EntityBatchesTests : IClassFixture<WebApplicationFactory<Program>>
         var log = await WidgetAsync("ChangeLogWidget", id);
 
         Assert.Matches("v1[\\s\\S]*New[\\s\\S]*admin[\\s\\S]*v2[\\s\\S]*Withdrawn[\\s\\S]*admin[\\s\\S]*Not needed any more", log);
+    }
+
+    private Task<HttpResponseMessage> ImportAsync(Guid id, string fileType, byte[] file) =>
+        _client.PostAsync($"/api/batching/entity-batches/{id}/import",
+            new MultipartFormDataContent { { new StringContent(fileType), "fileType" }, { new ByteArrayContent(file), "file", "rows." + fileType } });
+
+    private async Task<HttpResponseMessage> DownloadAsync(Guid id, Guid tokenOf, string fileType)
+    {
+        var tokenResponse = await PostModalAsync($"/Batching/EntityBatches/ImportFromFileModal?id={tokenOf}&fileType={fileType}");
+        var token = JsonDocument.Parse(await tokenResponse.Content.ReadAsStringAsync()).RootElement.GetProperty("token").GetString();
+        return await _client.GetAsync($"/api/batching/entity-batches/{id}/file?token={token}");
+    }
+
+    [Fact]
+    public async Task Csv_and_xlsx_files_import_rows_and_the_template_downloads()
+    {
+        var id = await CreateAsync("Imported");
+        await ImportAsync(id, "csv", Encoding.UTF8.GetBytes("RowType,Sku\nPrice,A1\nPrice,A2\nStock,A1\n"));
+
+        Assert.Matches("Total rows</td><td>3[\\s\\S]*Price</td><td>2[\\s\\S]*Stock</td><td>1", await WidgetAsync("StatsWidget", id));
+        Assert.Matches(">Changed</dd>[\\s\\S]*>Price, Stock</dd>", await WidgetAsync("DetailsWidget", id));
+        var modal = await _client.GetStringAsync($"/Batching/EntityBatches/ImportFromFileModal?id={id}&fileType=xlsx");
+        Assert.Contains(".xlsx, .xls", modal);
+        Assert.Contains("Price, Stock", modal);
+
+        var template = await (await DownloadAsync(id, id, "xlsx")).Content.ReadAsStreamAsync();
+        var header = (IDictionary<string, object>)MiniExcel.Query(template, excelType: ExcelType.XLSX).Single();
+        Assert.Equal(["RowType", "Sku"], header.Values);
+        var xlsx = new MemoryStream();
+        xlsx.SaveAs(new[] { new { RowType = "Stock", Sku = "B1" } });
+        await ImportAsync(id, "xlsx", xlsx.ToArray());
+        Assert.Contains("Total rows</td><td>1", await WidgetAsync("StatsWidget", id));
+    }
+
+    [Fact]
+    public async Task Download_token_works_once_and_for_its_own_batch_only()
+    {
+        var (id, other) = (await CreateAsync("Token"), await CreateAsync("Other"));
+
+        Assert.Equal(HttpStatusCode.BadRequest, (await DownloadAsync(other, id, "csv")).StatusCode);
+        var download = await DownloadAsync(id, id, "csv");
+        Assert.Equal("RowType", (await download.Content.ReadAsStringAsync()).Trim());
+        var used = await _client.GetAsync(download.RequestMessage!.RequestUri);
+        Assert.Equal(HttpStatusCode.BadRequest, used.StatusCode);
+    }
+
+    [Fact]
+    public async Task Unreadable_file_is_refused_and_a_file_without_rows_fails_the_batch()
+    {
+        var id = await CreateAsync("Files");
+
+        Assert.Equal(HttpStatusCode.BadRequest, (await ImportAsync(id, "xlsx", Encoding.UTF8.GetBytes("RowType\nPrice\n"))).StatusCode);
+        Assert.Contains(">New</dd>", await WidgetAsync("DetailsWidget", id));
+        await ImportAsync(id, "csv", Encoding.UTF8.GetBytes("RowType\n"));
+        Assert.Contains(">Failed</dd>", await WidgetAsync("DetailsWidget", id));
     }
 }

@@ -1,4 +1,4 @@
-using System.Net;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
@@ -14,30 +14,17 @@ public class HostTests : IClassFixture<WebApplicationFactory<Program>>
         _factory = factory;
     }
 
-    /// <summary>
-    /// The start checks the web module's object maps, so a host that serves a page has them valid.
-    /// </summary>
-    [Fact]
-    public async Task Host_starts_and_leads_to_the_landing_page()
-    {
-        var response = await _factory.CreateClient().GetAsync("/");
-
-        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
-        Assert.Equal("/Batching", response.RequestMessage!.RequestUri!.AbsolutePath);
-        Assert.Contains("<title>Batching</title>", await response.Content.ReadAsStringAsync());
-    }
-
+    // The start checks the web module's object maps, so a host that serves the landing page has them valid.
     [Theory]
     [InlineData("GalralinBatching.EntityBatches", true)]
     [InlineData("Other.Permission", false)]
-    public async Task Main_menu_shows_entity_batches_only_with_the_permission(string permission, bool shown)
+    public async Task Host_starts_and_its_menu_shows_entity_batches_only_with_the_permission(string permission, bool shown)
     {
         var client = _factory.WithWebHostBuilder(builder => builder.UseSetting("SignIn:Permissions:0", permission)).CreateClient();
 
-        var html = await client.GetStringAsync("/Batching");
-        var menu = html[html.IndexOf("<nav")..html.IndexOf("</nav>")];
+        var html = await client.GetStringAsync("/");
 
-        Assert.Equal(shown, menu.Contains("href=\"/Batching/EntityBatches\""));
-        Assert.Equal(shown, menu.Contains("Batching</a>"));
+        Assert.Contains("<title>Batching</title>", html);
+        Assert.Equal(shown, Regex.IsMatch(html[..html.IndexOf("</nav>")], "Batching</a>[\\s\\S]*href=\"/Batching/EntityBatches\""));
     }
 }

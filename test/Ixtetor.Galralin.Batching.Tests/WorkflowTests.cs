@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -19,21 +20,12 @@ public class WorkflowTests : IClassFixture<WebApplicationFactory<Program>>
         _service = factory.Services.GetRequiredService<IEntityBatchesAppService>();
     }
 
-    private Task<EntityBatchDto> RunAsync(EntityBatchDto batch, string operation)
-    {
-        var input = new EntityBatchUpdateInputWithReason { ConcurrencyStamp = batch.ConcurrencyStamp, Reason = "A valid reason" };
-        return operation switch
-        {
-            "Update" => _service.UpdateAsync(batch.Id, new EntityBatchUpdateDto { Name = "Batch", ConcurrencyStamp = batch.ConcurrencyStamp }),
-            "ClearData" => _service.ClearDataAsync(batch.Id, input),
-            "Submit" => _service.SubmitAsync(batch.Id, input),
-            "Accept" => _service.AcceptAsync(batch.Id, input),
-            "Approve" => _service.ApproveAsync(batch.Id, input),
-            "Start" => _service.StartAsync(batch.Id, input),
-            "Cancel" => _service.CancelAsync(batch.Id, input),
-            _ => _service.RejectAsync(batch.Id, input)
-        };
-    }
+    // Runs the service method of that name, as the ActionModal and EditModal pages call it.
+    private Task<EntityBatchDto> RunAsync(EntityBatchDto batch, string operation) =>
+        (Task<EntityBatchDto>)typeof(IEntityBatchesAppService).GetMethod(operation + "Async")!.Invoke(_service, BindingFlags.DoNotWrapExceptions, null,
+            [batch.Id, operation == "Update"
+                ? new EntityBatchUpdateDto { Name = "Batch", ConcurrencyStamp = batch.ConcurrencyStamp }
+                : new EntityBatchUpdateInputWithReason { ConcurrencyStamp = batch.ConcurrencyStamp, Reason = "A valid reason" }], null)!;
 
     private async Task<EntityBatchDto> WalkAsync(string path)
     {

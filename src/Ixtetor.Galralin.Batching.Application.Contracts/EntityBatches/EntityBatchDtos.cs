@@ -10,9 +10,6 @@ namespace Ixtetor.Galralin.Batching.EntityBatches;
 
 public class EntityBatchDto : ExtensibleEntityDto<Guid>, IHasConcurrencyStamp
 {
-    /// <summary>
-    /// The name of the entity whose rows the batch holds.
-    /// </summary>
     public string Entity { get; set; }
     public string Name { get; set; }
     public string Description { get; set; }
@@ -69,9 +66,6 @@ public class EntityBatchCreateInputWithStream : EntityBatchCreateDto
 
 public class GenerateDownloadTokenInput : ExtensibleObject
 {
-    /// <summary>
-    /// Writes the batch's rows under the header as well.
-    /// </summary>
     public bool WithSample { get; set; }
     public GalralinBatchingFileType FileType { get; set; }
 }
@@ -100,9 +94,6 @@ public class EntityBatchRowsStateDto
 {
     public int TotalCount { get; set; }
 
-    /// <summary>
-    /// The count of rows of each row type.
-    /// </summary>
     public Dictionary<string, int> RowTypeCounts { get; set; } = new();
 }
 

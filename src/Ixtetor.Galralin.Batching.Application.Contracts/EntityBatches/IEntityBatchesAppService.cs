@@ -20,9 +20,6 @@ public interface IEntityBatchesAppService
 
     Task<ListResultDto<EntityBatchChangeRecordDto>> GetChangeRecordsAsync(Guid id);
 
-    /// <summary>
-    /// The names of the workflow actions that the batch's status allows.
-    /// </summary>
     Task<ListResultDto<string>> GetGrantedActionsAsync(Guid id);
 
     Task<EntityBatchDto> CreateAsync(string entity, EntityBatchCreateInput input);
@@ -45,9 +42,6 @@ public interface IEntityBatchesAppService
 
     Task<EntityBatchDto> RejectAsync(Guid id, EntityBatchUpdateInputWithReason input);
 
-    /// <summary>
-    /// A one-use token, valid a few minutes, for the batch's template file.
-    /// </summary>
     Task<DownloadTokenResultDto> GenerateDownloadTokenAsync(Guid id, GenerateDownloadTokenInput input);
 
     Task<EntityBatchFileDto> GetFileAsync(Guid id, string token);

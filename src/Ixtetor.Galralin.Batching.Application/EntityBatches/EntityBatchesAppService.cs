@@ -21,9 +21,7 @@ namespace Ixtetor.Galralin.Batching.EntityBatches;
 /// </summary>
 public class EntityBatchesAppService : IEntityBatchesAppService
 {
-    /// <summary>
-    /// Each workflow action, the statuses that allow it and the status it leads to.
-    /// </summary>
+    // Each workflow action, the statuses that allow it and the status it leads to.
     protected static readonly (string Action, EntityBatchStatus[] From, EntityBatchStatus To)[] Workflow =
     {
         ("ClearData", [Changed, Failed, Rejected], New),
@@ -35,9 +33,7 @@ public class EntityBatchesAppService : IEntityBatchesAppService
         ("Reject", [Submited, PendingApprove], Rejected)
     };
 
-    /// <summary>
-    /// The statuses in which the batch can be edited and its rows imported.
-    /// </summary>
+    // The statuses in which the batch can be edited and its rows imported.
     protected static readonly EntityBatchStatus[] Editable = [New, Changed, Failed, Rejected];
 
     protected IHttpContextAccessor _httpContextAccessor;
@@ -111,9 +107,7 @@ public class EntityBatchesAppService : IEntityBatchesAppService
             return Changed;
         });
 
-    /// <summary>
-    /// The file's first row is its header; each further row is a row of the batch.
-    /// </summary>
+    // The file's first row is its header; each further row is a row of the batch.
     public virtual async Task<EntityBatchDto> ImportFromFileAsync(Guid id, EntityBatchCreateInputWithStream input)
     {
         List<List<string>> table;
@@ -161,10 +155,8 @@ public class EntityBatchesAppService : IEntityBatchesAppService
         return Task.FromResult(new DownloadTokenResultDto { Token = token });
     }
 
-    /// <summary>
-    /// The template: the batch's columns as header (RowType when it has none), and its rows when the
-    /// token asked for a sample. A token works once, for its own batch.
-    /// </summary>
+    // The template: the batch's columns as header (RowType when it has none), and its rows when the
+    // token asked for a sample. A token works once, for its own batch.
     public virtual Task<EntityBatchFileDto> GetFileAsync(Guid id, string token)
     {
         if (token == null || !_downloadTokens.TryGetValue(token, out var download) || download.Id != id
@@ -191,10 +183,8 @@ public class EntityBatchesAppService : IEntityBatchesAppService
         }, reason);
     }
 
-    /// <summary>
-    /// The input, its stamp (where it has one) and the status are checked before the change runs, so
-    /// a refused change leaves the batch as it was.
-    /// </summary>
+    // The input, its stamp (where it has one) and the status are checked before the change runs, so
+    // a refused change leaves the batch as it was.
     protected virtual Task<EntityBatchDto> ChangeAsync(Guid id, object input, EntityBatchStatus[] allowedFrom, Func<EntityBatch, EntityBatchStatus> change, string reason = null)
     {
         var batch = Find(id);
@@ -246,10 +236,8 @@ public class EntityBatchesAppService : IEntityBatchesAppService
     protected static ExcelType ToExcelType(GalralinBatchingFileType fileType) =>
         fileType == GalralinBatchingFileType.xlsx ? ExcelType.XLSX : ExcelType.CSV;
 
-    /// <summary>
-    /// A batch, with the header of its last imported file, its rows (each row's first value is its
-    /// row type) and its change records.
-    /// </summary>
+    // A batch, with the header of its last imported file, its rows (each row's first value is its
+    // row type) and its change records.
     protected class EntityBatch(EntityBatchDto dto)
     {
         public EntityBatchDto Dto => dto;

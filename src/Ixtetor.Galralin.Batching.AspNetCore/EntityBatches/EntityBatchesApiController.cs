@@ -1,5 +1,7 @@
+using System;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Ixtetor.Galralin.Application.Dtos;
 using Ixtetor.Galralin.AspNetCore.Mvc;
@@ -22,5 +24,21 @@ public class EntityBatchesApiController : GalralinController
     public virtual Task<ListResultDto<EntityBatchDto>> GetListAsync([FromQuery] GetEntityBatchesInput input)
     {
         return _entityBatchesAppService.GetListAsync(input);
+    }
+
+    /// <summary>
+    /// The token is this download's check.
+    /// </summary>
+    [HttpGet("{id}/file"), AllowAnonymous]
+    public virtual async Task<IActionResult> GetFileAsync(Guid id, string token)
+    {
+        var file = await _entityBatchesAppService.GetFileAsync(id, token).ConfigureAwait(false);
+        return File(file.Content, "application/octet-stream", file.FileName);
+    }
+
+    [HttpPost("{id}/import")]
+    public virtual Task<EntityBatchDto> ImportFromFileAsync(Guid id, EntityBatchCreateDto input, IFormFile file)
+    {
+        return _entityBatchesAppService.ImportFromFileAsync(id, new EntityBatchCreateInputWithStream { FileType = input.FileType, Stream = file?.OpenReadStream() });
     }
 }

@@ -1,6 +1,7 @@
 $(function () {
     var $rows = $('#EntityBatchesTable tbody');
     var createModal = new galralin.ModalManager({ viewUrl: '/Batching/EntityBatches/CreateModal' });
+    var importModal = new galralin.ModalManager({ viewUrl: '/Batching/EntityBatches/ImportFromFileModal' });
 
     // CreateModal answers with the new batch's details path, relative to /Batching/.
     createModal.onResult(function (path) {
@@ -28,6 +29,9 @@ $(function () {
     $('#EntityBatchesFilterForm').on('submit', function (e) {
         e.preventDefault();
         load();
+    });
+    $rows.on('click', '[data-import]', function () {
+        importModal.open({ id: $(this).data('id'), fileType: $(this).data('import') });
     });
     $('#NewEntityBatchButton').on('click', function () {
         createModal.open();

@@ -5,8 +5,12 @@ galralin.widgets.EntityBatchDetails = function ($wrapper) {
             editModal.onResult(function () {
                 location.reload();
             });
+            var importModal = new galralin.ModalManager({ viewUrl: '/Batching/EntityBatches/ImportFromFileModal' });
             $wrapper.find('[data-edit]').on('click', function () {
                 editModal.open({ id: $(this).data('edit') });
+            });
+            $wrapper.find('[data-import]').on('click', function () {
+                importModal.open({ id: $(this).data('id'), fileType: $(this).data('import') });
             });
         }
     };
