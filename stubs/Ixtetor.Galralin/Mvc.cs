@@ -1,4 +1,4 @@
-// Stand-in of the Galralin framework: the MVC base classes, conventions and options that the module uses.
+// Stand-in of the Galralin framework: the MVC base classes and options that the module uses.
 using System;
 using System.Collections.Generic;
 using System.Linq;
