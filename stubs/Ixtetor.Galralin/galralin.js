@@ -2,6 +2,12 @@
 var galralin = window.galralin || {};
 galralin.widgets = galralin.widgets || {};
 
+// Shows an error's text at the top of a form, in place of the one shown before.
+galralin.showError = function ($form, text) {
+    $form.find('.alert').remove();
+    $('<div class="alert alert-danger"></div>').text(text).prependTo($form);
+};
+
 // Loads a modal page into a bootstrap modal and posts its form by ajax: onResult callbacks get the
 // answer of a post that succeeded, and an error's text is shown in the modal.
 galralin.ModalManager = function (options) {
@@ -27,8 +33,7 @@ galralin.ModalManager = function (options) {
                         callbacks.forEach(function (callback) { callback(result); });
                     })
                     .fail(function (xhr) {
-                        $form.find('.alert').remove();
-                        $('<div class="alert alert-danger"></div>').text(xhr.responseText || xhr.statusText).prependTo($form);
+                        galralin.showError($form, xhr.responseText || xhr.statusText);
                     });
             });
             $modal.on('hidden.bs.modal', function () { $modal.remove(); });
