@@ -28,7 +28,7 @@ namespace Ixtetor.Galralin.Batching.Web.Pages.Batching.Components.EntityBatchDet
         public virtual async Task<IViewComponentResult> InvokeAsync(Guid id)
         {
             var dto = await _entityBatchesAppService.GetAsync(id).ConfigureAwait(false);
-            var model = new EntityBatchDtailsViewModel
+            var model = new EntityBatchDetailsViewModel
             {
                 Entity = dto
             };
@@ -36,7 +36,7 @@ namespace Ixtetor.Galralin.Batching.Web.Pages.Batching.Components.EntityBatchDet
         }
     }
 
-    public class EntityBatchDtailsViewModel
+    public class EntityBatchDetailsViewModel
     {
         public EntityBatchDto Entity { get; set; }
     }
