@@ -45,14 +45,13 @@ public class ActionModalModel : GalralinBatchingPageModel
         // built, so the stricter length rules apply only to those two actions.
         ReasonRequired = ActionsRequiredReason.Contains(EntityAction.ToLowerInvariant());
 
-        var dto = await _entityBatchesAppService.GetAsync(Id).ConfigureAwait(false);
-        Dto = dto;
+        Dto = await _entityBatchesAppService.GetAsync(Id).ConfigureAwait(false);
 
         // The WithReason subtype brings its Required and 5 to 1024 length rules into the form that
         // is rendered.
         EntityBatch = ReasonRequired
-            ? ObjectMapper.Map<EntityBatchDto, EntityBatchActionViewModelWithReason>(dto)
-            : ObjectMapper.Map<EntityBatchDto, EntityBatchActionViewModel>(dto);
+            ? ObjectMapper.Map<EntityBatchDto, EntityBatchActionViewModelWithReason>(Dto)
+            : ObjectMapper.Map<EntityBatchDto, EntityBatchActionViewModel>(Dto);
     }
 
     public virtual async Task<IActionResult> OnPostAsync()

@@ -33,11 +33,10 @@ namespace Ixtetor.Galralin.Batching.Web.Pages.Batching.EntityBatches
 
         public virtual async Task OnGetAsync()
         {
-            var dto = await _entityBatchesAppService.GetAsync(Id).ConfigureAwait(false);
-            Dto = dto;
+            Dto = await _entityBatchesAppService.GetAsync(Id).ConfigureAwait(false);
             // The view model derives from the update DTO, so the mapping copies just the fields
             // that can be edited.
-            EntityBatch = ObjectMapper.Map<EntityBatchDto, EntityBatchUpdateViewModel>(dto);
+            EntityBatch = ObjectMapper.Map<EntityBatchDto, EntityBatchUpdateViewModel>(Dto);
         }
 
         public virtual async Task<NoContentResult> OnPostAsync()
