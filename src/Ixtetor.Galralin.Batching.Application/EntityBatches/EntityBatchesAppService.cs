@@ -121,7 +121,7 @@ public class EntityBatchesAppService : IEntityBatchesAppService
                 .Where(row => row.Any(value => value != ""))
                 .ToList();
         }
-        catch (Exception exception) when (exception is not UserFriendlyException)
+        catch (Exception)
         {
             throw new UserFriendlyException(L["InvalidFile"]);
         }
@@ -166,7 +166,7 @@ public class EntityBatchesAppService : IEntityBatchesAppService
         }
         var batch = Find(id);
         var columns = batch.Columns.Count > 0 ? batch.Columns : ["RowType"];
-        var rows = batch.Rows.Where(_ => download.Input.WithSample).Prepend(columns)
+        var rows = (download.Input.WithSample ? batch.Rows : []).Prepend(columns)
             .Select(row => Enumerable.Range(0, columns.Count).ToDictionary(i => i.ToString(), i => (object)(i < row.Count ? row[i] : "")));
         var file = new MemoryStream();
         file.SaveAs(rows, printHeader: false, excelType: ToExcelType(download.Input.FileType));
